@@ -138,30 +138,35 @@ public class GameTests
         screen.OnClosePressed += () => closed++;
         Die();
         Assert.Equal("1(3)", label.text);
-        Scene.Click("ContinueScreen", "ClosePressed");
-        Assert.Equal(1, closed);
-        Assert.False(screen.gameObject.activeSelf);
-
-        Scene.Click("GameController", "StartGame");
-        Die();
         Account.Hearts = 5;
         Assert.Equal("1(5)", label.text);
         Scene.Click("ContinueScreen", "OkPressed");
-        Assert.Equal((1, 4, 2, true, 1), (ok, Account.Hearts, Game.ContinuesInRow, Game.IsGameStarted, closed));
+        Assert.Equal((1, 4, 2, true), (ok, Account.Hearts, Game.ContinuesInRow, Game.IsGameStarted));
         Assert.True(Scene.Find("TransitionScreen").activeSelf);
 
         Account.Hearts = 1;
         Die();
         Assert.Equal("2(1)", label.text);
-        Scene.Click("ContinueScreen", "OkPressed");
-        Assert.Equal("Not enough hearts. Get more in the shop?", Get<UILabel>("DialogText").text);
-        Scene.Click("DialogScreen", "ClosePressed");
+        for (int i = 0; i < 2; i++)
+        {
+            Scene.Click("ContinueScreen", "OkPressed");
+            Assert.Equal("Not enough hearts. Get more in the shop?", Get<UILabel>("DialogText").text);
+            Scene.Click("DialogScreen", "ClosePressed");
+            Assert.True(screen.gameObject.activeSelf);
+        }
         Assert.False(Scene.Find("DialogScreen").activeSelf);
+        Scene.Click("ContinueScreen", "ClosePressed");
+        Assert.Equal((1, 1, 1), (ok, Account.Hearts, closed));
+        Assert.False(screen.gameObject.activeSelf);
+
+        Scene.Click("GameController", "StartGame");
+        Account.Hearts = 0;
+        Die();
+        Assert.Equal("1(0)", label.text);
         Scene.Click("ContinueScreen", "OkPressed");
         Scene.Click("DialogScreen", "OkPressed");
         Assert.True(Scene.Find("ShopPremiumTab").activeSelf);
         Assert.True(screen.gameObject.activeSelf);
-        Assert.Equal((1, 1, 1), (ok, Account.Hearts, closed));
     }
 
     [Fact]
