@@ -40,13 +40,12 @@ public static class Scene {
         return o;
     }
 
-    private static BoxCollider Box(GameObject o, Vector3 center, Vector3 size, bool isTrigger = false)
+    private static void Box(GameObject o, Vector3 center, Vector3 size, bool isTrigger = false)
     {
         var box = o.AddComponent<BoxCollider>();
         box.center = center;
         box.size = size;
         box.isTrigger = isTrigger;
-        return box;
     }
 
     private static T[] Children<T>(GameObject parent, string name, int count) where T : Component, new()
@@ -104,7 +103,7 @@ public static class Scene {
         diceScreenObject.transform.position = new Vector3(1000, 0, 0);
         var dice = Make("Dice", diceScreenObject);
         dice.AddComponent<Rigidbody>();
-        Box(dice, Vector3.zero, Vector3.one);
+        dice.AddComponent<BoxCollider>();
         var anchor = Make("DiceAnchor", diceScreenObject);
         anchor.transform.localPosition = new Vector3(0, 1, 0);
         Box(Make("DiceFloor", diceScreenObject), new Vector3(0, -0.5f, 0), new Vector3(20, 1, 20));
