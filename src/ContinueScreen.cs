@@ -23,6 +23,11 @@ public class ContinueScreen : MonoBehaviour {
         Account.OnHeartsChanged += UpdatePriceLabel;
     }
 
+    void OnDestroy()
+    {
+        Account.OnHeartsChanged -= UpdatePriceLabel;
+    }
+
     void OnEnable()
     {
         if (gameController == null)
@@ -80,6 +85,8 @@ public class ContinueScreen : MonoBehaviour {
 
     private void OkAdsPressed()
     {
+        // One handler however often the button is pressed before the reward arrives.
+        UnityAdsController.Instance().OnAdLiveEarned -= AdLiveEarned;
         UnityAdsController.Instance().OnAdLiveEarned += AdLiveEarned;
         UnityAdsController.Instance().ShowLiveRewardedVideo();
     }

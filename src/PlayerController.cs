@@ -590,6 +590,7 @@ public class PlayerController : MonoBehaviour {
         else
         {
             rocketTime = 0;
+            isHeadStartActive = false;
             if (!IsHighJumpEnabled())
             {
                 BoxCollider coins = coinsTrigger.GetComponent<BoxCollider>();

@@ -167,6 +167,10 @@ public class GameTests
         Scene.Click("DialogScreen", "OkPressed");
         Assert.True(Scene.Find("ShopPremiumTab").activeSelf);
         Assert.True(screen.gameObject.activeSelf);
+
+        EngineHost.Clear();
+        Account.Hearts = 2;
+        Assert.Equal("1(0)", label.text);
     }
 
     [Fact]
