@@ -25,8 +25,8 @@ public class PlayerController : MonoBehaviour {
     public bool IsInvulnerable { get; private set; }
 
     public event Action<bool> OnPlayerDead;
-    public event Action OnJumpPerdofmed;
-    public event Action OnDodgePerdofmed;
+    public event Action OnJumpPerformed;
+    public event Action OnDodgePerformed;
     public event Action OnHeadstartFinished;
     public event Action OnProtectionActivated;
     public event Action<float> OnTimerRocketChanged;
@@ -341,7 +341,7 @@ public class PlayerController : MonoBehaviour {
                         !Physics.Raycast(cachedTransform.position + cachedTransform.forward * 2.1f + cachedTransform.up, cachedTransform.TransformDirection(-Vector3.right), 2f))
                     {
                         playerPosition -= 1;
-                        if (OnDodgePerdofmed != null) { OnDodgePerdofmed(); }
+                        if (OnDodgePerformed != null) { OnDodgePerformed(); }
                     }
                     else
                     {
@@ -353,7 +353,7 @@ public class PlayerController : MonoBehaviour {
                         !Physics.Raycast(cachedTransform.position + cachedTransform.forward * 2.1f + cachedTransform.up, cachedTransform.TransformDirection(Vector3.right), 2f))
                     {
                         playerPosition += 1;
-                        if (OnDodgePerdofmed != null) { OnDodgePerdofmed(); }
+                        if (OnDodgePerformed != null) { OnDodgePerformed(); }
                     }
                     else
                     {
@@ -371,7 +371,7 @@ public class PlayerController : MonoBehaviour {
                         jumpHeight = cachedTransform.position.y + (IsHighJumpEnabled() ? 2.5f : 1) * gameController.jumpHeight;
                         cachedRigidbody.useGravity = false;
                         StartCoroutine(Actions.AnimateOnce(playerAnimator, hash.Attack));
-                        if (OnJumpPerdofmed != null) { OnJumpPerdofmed(); }
+                        if (OnJumpPerformed != null) { OnJumpPerformed(); }
                         if(IsHighJumpEnabled())
                         {
                             SoundController.Instance().HighJump();
