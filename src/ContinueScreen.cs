@@ -105,18 +105,18 @@ public class ContinueScreen : MonoBehaviour {
     private void ShowBuyHeartsScreen()
     {
         var dialogScreen = MainScreen.Instance().GetDialogScreen();
-        dialogScreen.OnOkPressed += BuyCoinsOnOkPressed;
-        dialogScreen.OnClosePressed += BuyCoinsClosed;
+        dialogScreen.OnOkPressed += BuyHeartsOnOkPressed;
+        dialogScreen.OnClosePressed += BuyHeartsClosed;
         dialogScreen.SetText(I18n.GetString("ui.shop.not_enough_hearts"));
         MainScreen.Instance().SetActiveScreen(dialogScreen.gameObject, false);
     }
 
-    void BuyCoinsClosed()
+    void BuyHeartsClosed()
     {
         MainScreen.Instance().HideTopScreen();
     }
 
-    void BuyCoinsOnOkPressed()
+    void BuyHeartsOnOkPressed()
     {
         MainScreen.Instance().HideTopScreen();
         MainScreen.Instance().ShowShopPremiumTab();
