@@ -43,11 +43,11 @@ public class DailyRewardScreen : MonoBehaviour {
         Debug.Log("Last login date " + Account.LastLoginDate);
         
         // The fixed id replaces the previous reminder. 86100 seconds is 5 minutes short of a day.
-        int notification_id = 1488;
+        int notificationId = 1488;
         EtceteraAndroid.cancelAllNotifications();
-        EtceteraAndroid.cancelNotification(notification_id);
-        int notification_final = EtceteraAndroid.scheduleNotification(86100, I18n.GetString("notification.title"), I18n.GetString("notification.subtitle"), string.Empty, string.Empty, notification_id);
-        Debug.Log("Set notification id= " + notification_final);
+        EtceteraAndroid.cancelNotification(notificationId);
+        int scheduledId = EtceteraAndroid.scheduleNotification(86100, I18n.GetString("notification.title"), I18n.GetString("notification.subtitle"), string.Empty, string.Empty, notificationId);
+        Debug.Log("Set notification id= " + scheduledId);
 
         if (DateTime.Today >= Account.LastLoginDate.AddDays(1))
         {
